@@ -1,0 +1,23 @@
+using TORRIVAN;
+using System;
+using System.Windows.Forms;
+
+namespace updater
+{
+    static class Program
+    {
+        /// <summary>
+        ///  The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            // Visual styles and text rendering must be set before the first form is created, so
+            // these calls precede Application.Run.
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new MainForm());
+            
+        }
+    }
+}
