@@ -33,12 +33,15 @@ namespace TORRIVAN
         public UpdaterForm(MainForm parentForm, ComConnectionManager comManager)
         {
             // Loads dependent assemblies from this assembly's embedded resources when normal
-            // probing fails. The first resource whose name ends in "<simple name>.dll" is used.
+            // probing fails. The first resource whose name ends in "<simple name>.dll" is used; with
+            // none, the assembly stays unresolved.
             AppDomain.CurrentDomain.AssemblyResolve += delegate (object sender, ResolveEventArgs args)
             {
                 // "ArduinoUploader, Version=…, Culture=neutral" becomes "ArduinoUploader.dll".
                 string resourceName = new AssemblyName(args.Name).Name + ".dll";
                 string resource = Array.Find(this.GetType().Assembly.GetManifestResourceNames(), element => element.EndsWith(resourceName));
+                if (resource == null)
+                    return null;
                 using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resource))
                 {
                     Byte[] assemblyData = new Byte[stream.Length];
@@ -580,7 +583,10 @@ namespace TORRIVAN
             this.checkBoxExpertSettings = new System.Windows.Forms.CheckBox();
             this.passwort = new System.Windows.Forms.TextBox();
             this.button2 = new System.Windows.Forms.Button();
+            this.menuStrip = new System.Windows.Forms.MenuStrip();
+            this.StripMenuAbout = new System.Windows.Forms.ToolStripMenuItem();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLogo)).BeginInit();
+            this.menuStrip.SuspendLayout();
             this.SuspendLayout();
             // 
             // buttonUpdate
@@ -815,6 +821,22 @@ namespace TORRIVAN
             this.button2.UseVisualStyleBackColor = true;
             this.button2.Click += new System.EventHandler(this.button2_Click);
             // 
+            // menuStrip
+            // 
+            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.StripMenuAbout});
+            this.menuStrip.Location = new System.Drawing.Point(0, 0);
+            this.menuStrip.Name = "menuStrip";
+            this.menuStrip.Size = new System.Drawing.Size(526, 24);
+            this.menuStrip.TabIndex = 125;
+            // 
+            // StripMenuAbout
+            // 
+            this.StripMenuAbout.Name = "StripMenuAbout";
+            this.StripMenuAbout.Size = new System.Drawing.Size(52, 20);
+            this.StripMenuAbout.Text = "About";
+            this.StripMenuAbout.Click += new System.EventHandler(this.StripMenuAbout_Click);
+            // 
             // UpdaterForm
             // 
             this.AccessibleName = "TORRIVAN";
@@ -841,8 +863,10 @@ namespace TORRIVAN
             this.Controls.Add(this.buttonBack);
             this.Controls.Add(this.labelConnected);
             this.Controls.Add(this.buttonUpdate);
+            this.Controls.Add(this.menuStrip);
             this.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(62)))), ((int)(((byte)(120)))), ((int)(((byte)(138)))));
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.MainMenuStrip = this.menuStrip;
             this.MaximizeBox = false;
             this.MinimumSize = new System.Drawing.Size(542, 477);
             this.Name = "UpdaterForm";
@@ -851,6 +875,8 @@ namespace TORRIVAN
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ConfiguratorForm_FormClosed);
             this.Load += new System.EventHandler(this.TORRIVAN_updater_all__Load);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLogo)).EndInit();
+            this.menuStrip.ResumeLayout(false);
+            this.menuStrip.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -878,5 +904,7 @@ namespace TORRIVAN
         private System.Windows.Forms.CheckBox checkBoxExpertSettings;
         private System.Windows.Forms.TextBox passwort;
         private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.MenuStrip menuStrip;
+        private System.Windows.Forms.ToolStripMenuItem StripMenuAbout;
     }
 }
