@@ -65,7 +65,8 @@ namespace TORRIVAN
         private string downloadedFilePath(string signature)
         {
             string[] entry = entryFor(signature);
-            return entry != null && File.Exists(Path.Combine(folder, entry[2])) ? Path.Combine(folder, entry[2]) : "";
+            string path = entry == null ? "" : Path.Combine(folder, entry[2]);
+            return File.Exists(path) ? path : "";
         }
 
         private string[] entryFor(string signature)

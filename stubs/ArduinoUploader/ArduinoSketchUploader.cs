@@ -71,7 +71,7 @@ namespace ArduinoUploader
                     LoadAddress(port, address);
                     Command(port, 0, new byte[] { 0x64, PageSize >> 8, PageSize & 0xFF, (byte)'F' }.Concat(Page(image, address)).ToArray());
                 }
-                Log("Verifying " + image.Length + " bytes.");
+                logger?.Info("Verifying " + image.Length + " bytes.");
                 for (int address = 0; address < image.Length; address += PageSize)
                 {
                     LoadAddress(port, address);
@@ -79,7 +79,7 @@ namespace ArduinoUploader
                         throw new ArduinoUploaderException("Verification failed at address " + address + ".");
                 }
                 Command(port, 0, 0x51);
-                Log("Upload done.");
+                logger?.Info("Upload done.");
             }
         }
 
@@ -103,7 +103,7 @@ namespace ArduinoUploader
                     {
                         if (port.ReadByte() == InSync && port.ReadByte() == Ok)
                         {
-                            Log("In sync with the bootloader on " + options.PortName + ".");
+                            logger?.Info("In sync with the bootloader on " + options.PortName + ".");
                             return port;
                         }
                     }
@@ -178,11 +178,6 @@ namespace ArduinoUploader
                 }
             }
             return flash.Take(end).ToArray();
-        }
-
-        private void Log(string message)
-        {
-            logger?.Info(message);
         }
     }
 }
