@@ -145,10 +145,9 @@ namespace TORRIVAN
                  .Select(p => p["Caption"].ToString() + " -> " + p["DeviceID"].ToString()).ToList();
                 usbPorts.ForEach(p => Console.WriteLine(p));
 
-                // A port is kept only if some device caption contains its name and the caption or
-                // device ID mentions FTDIBUS or USB. Substring matching lets "COM1" also match a
-                // caption holding "COM10".
-                List<string> accessablePorts = ports.Where(n => usbPorts.Any(s => s.Contains(n) && (s.Contains("FTDIBUS") || s.Contains("USB")))).ToList();
+                // A port is kept only if some device caption contains its name in parentheses, as
+                // in "(COM10)", and the caption or device ID mentions FTDIBUS or USB.
+                List<string> accessablePorts = ports.Where(n => usbPorts.Any(s => s.Contains("(" + n + ")") && (s.Contains("FTDIBUS") || s.Contains("USB")))).ToList();
 
                 return accessablePorts;
             }
@@ -156,8 +155,6 @@ namespace TORRIVAN
 
         internal void Open()
         {
-            // The flag only guards this method; Write and SetPortName change the port without
-            // updating it.
             if (!isOpen)
             {
                 serialPort.Open();
@@ -192,6 +189,7 @@ namespace TORRIVAN
             if (!isOpen)
             {
                 serialPort.Open();
+                isOpen = true;
             }
             serialPort.Write(text);
         }
@@ -199,6 +197,7 @@ namespace TORRIVAN
         internal void SetPortName(string portName)
         {
             this.serialPort.Close();
+            isOpen = false;
             this.serialPort.PortName = portName;
             PortName = portName;
         }
@@ -301,13 +300,13 @@ namespace TORRIVAN
             }
             catch (Exception e)
             {
-                InvokeConnectFailed(this, null);
+                InvokeConnectFailed(this, e);
             }
         }
 
         /// <summary>
         /// Waits up to 11 polls of 500 ms, about 5.5 seconds, for a $DATA line to raise
-        /// ConnectSuccessfull, then reports success or failure.
+        /// ConnectSuccessfull, and reports failure if none came.
         /// </summary>
         internal void LoadFirmwareVersion()
         {
@@ -317,8 +316,6 @@ namespace TORRIVAN
             ConnectionObserver obs = new ConnectionObserver();
             EventHandler act = obs.Successful;
 
-            // The observer handler is never removed, so each call adds another subscriber to
-            // ConnectSuccessfull.
             ConnectSuccessfull += act;
 
             for (int i = 0; i <= 10; i++)
@@ -329,13 +326,11 @@ namespace TORRIVAN
                     break;
                 }
             }
+            ConnectSuccessfull -= act;
 
             if (obs.WasSuccessful())
             {
-                
-               // Success is raised a second time here, after dataReceived has already raised it
-               // once for the same line.
-               ConnectSuccessfull(this, EventArgs.Empty);
+                // dataReceived has already raised success for this line.
             } else
             {
                 InvokeConnectFailed(this, null);

@@ -28,14 +28,15 @@ namespace TORRIVAN
 
         private MainForm parentForm;
         private EventHandler<bool> isConnectedHandler;
+        private ResolveEventHandler resolveHandler;
         public static string appName = "TORRIVAN_Updater";
 
         public UpdaterForm(MainForm parentForm, ComConnectionManager comManager)
         {
             // Loads dependent assemblies from this assembly's embedded resources when normal
             // probing fails. The first resource whose name ends in "<simple name>.dll" is used; with
-            // none, the assembly stays unresolved.
-            AppDomain.CurrentDomain.AssemblyResolve += delegate (object sender, ResolveEventArgs args)
+            // none, the assembly stays unresolved. returnToMainForm removes it again.
+            resolveHandler = delegate (object sender, ResolveEventArgs args)
             {
                 // "ArduinoUploader, Version=…, Culture=neutral" becomes "ArduinoUploader.dll".
                 string resourceName = new AssemblyName(args.Name).Name + ".dll";
@@ -51,6 +52,7 @@ namespace TORRIVAN
                     return Assembly.Load(assemblyData);
                 }
             };
+            AppDomain.CurrentDomain.AssemblyResolve += resolveHandler;
             this.comManager = comManager;
             this.parentForm = parentForm;
 
@@ -81,10 +83,10 @@ namespace TORRIVAN
                 textBoxStatus.Visible = false;
                 textBoxStatus.Text = "updating...";
                 labelCheck.Visible = false;
-                buttonUpdate.Enabled = true;
-                buttonUpdateFiles.Enabled = true;
-                // Exit and Back stay disabled while flashing. ToggleAllButtons in the success or
-                // failure handler enables them again.
+                buttonUpdate.Enabled = false;
+                buttonUpdateFiles.Enabled = false;
+                // Update, download, Exit and Back stay disabled while flashing. ToggleAllButtons in
+                // the success or failure handler enables them again.
                 buttonBack.Enabled = false;
                 button2.Enabled = false;
                 // Reset before showing so a finished run's value does not flash up.
@@ -117,7 +119,7 @@ namespace TORRIVAN
                 //handler to update display after successful update
                 EventHandler UpdateSuccessfullHandler = (object senderConnect, EventArgs eConnect) =>
                 {
-                    this.UseWaitCursor = false;
+                    this.Invoke(new MethodInvoker(delegate { this.UseWaitCursor = false; }));
                     progressBar.Invoke(new MethodInvoker(delegate
                     {
                         progressBar.Visible = false;
@@ -162,11 +164,11 @@ namespace TORRIVAN
                         Console.WriteLine(exception);
                         Console.WriteLine(exception.GetType());
                         Console.WriteLine(exception.Message);
-                        string messageBoxText = "";
+                        string messageBoxText = "Failed to update.";
                         string textBoxText = "";
 
                         // Exact type match. Subclasses such as FileNotFoundException do not enter
-                        // the IOException branch. Any unlisted type leaves both texts empty.
+                        // the IOException branch. Any unlisted type keeps the general message.
                         if (exception.GetType() == typeof(ArduinoUploader.ArduinoUploaderException))
                         {
                             //wrong com port selected
@@ -212,7 +214,7 @@ namespace TORRIVAN
                     }
 
                     //hide stuff
-                    this.UseWaitCursor = false;
+                    this.Invoke(new MethodInvoker(delegate { this.UseWaitCursor = false; }));
                     progressBar.Invoke(new MethodInvoker(delegate
                     {
                         progressBar.Visible = false;
@@ -253,6 +255,12 @@ namespace TORRIVAN
             {
                 Console.WriteLine("Unhandled exception");
                 Console.WriteLine(tryException);
+                this.UseWaitCursor = false;
+                progressBar.Visible = false;
+                textBoxStatus.Visible = true;
+                textBoxStatus.Text = "Failed to update.";
+                comManager.GetUpdater().ClearHandlers();
+                ToggleAllButtons();
             }
         }
         /// <summary>
@@ -280,6 +288,7 @@ namespace TORRIVAN
 
                         //file
                         Stream fileStream = openFileDialog.OpenFile();
+                        fileStream.Close();
 
                         labelSelectedFileName.Text = path;
                         labelSelectedFileName.Visible = true;
@@ -354,7 +363,7 @@ namespace TORRIVAN
                 }
                 else
                 {
-                    buttonUpdate.Invoke(new MethodInvoker(delegate { buttonUpdate.Enabled = true; }));
+                    buttonUpdate.Invoke(new MethodInvoker(delegate { buttonUpdate.Enabled = false; }));
 
                 }
                 // Invoke is synchronous, so refreshNewVersionLabel already reads the Enabled value
@@ -514,6 +523,7 @@ namespace TORRIVAN
             // Must be the same instance added in Load, or the handler stays attached to comManager
             // after the form is gone.
             comManager.RemoveIsConnectedHandler(isConnectedHandler);
+            AppDomain.CurrentDomain.AssemblyResolve -= resolveHandler;
             parentForm.returnToMainForm();
         }
 

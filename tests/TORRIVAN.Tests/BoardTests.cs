@@ -66,6 +66,19 @@ public class BoardTests
         Assert.Equal("", manager.GetDeviceSignature());
     }
 
+    [Fact]
+    public void OpenAfterWriteKeepsThePortOpen()
+    {
+        var port = new SerialPort();
+        var manager = Manager(port, BoardPort);
+
+        manager.Write("\n");
+        manager.Open();
+
+        Assert.True(port.IsOpen);
+        manager.Close();
+    }
+
     private static (bool success, Exception failure) Upload(ComConnectionManager manager, string file)
     {
         var result = (success: false, failure: (Exception)null);
