@@ -186,11 +186,7 @@ namespace TORRIVAN
 
         internal void Write(string text)
         {
-            if (!isOpen)
-            {
-                serialPort.Open();
-                isOpen = true;
-            }
+            this.Open();
             serialPort.Write(text);
         }
 
