@@ -87,8 +87,8 @@ namespace TORRIVAN
                 buttonUpdateFiles.Enabled = false;
                 // Update, download, Exit and Back stay disabled while flashing. ToggleAllButtons in
                 // the success or failure handler enables them again.
+                buttonExit.Enabled = false;
                 buttonBack.Enabled = false;
-                button2.Enabled = false;
                 // Reset before showing so a finished run's value does not flash up.
                 progressBar.Value = 0;
                 progressBar.Visible = true;
@@ -330,7 +330,7 @@ namespace TORRIVAN
         /// </summary>
         private void ToggleAllButtons()
         {
-            buttonBack.Invoke(new MethodInvoker(delegate { buttonBack.Enabled = true; button2.Enabled = true; }));
+            buttonExit.Invoke(new MethodInvoker(delegate { buttonExit.Enabled = true; buttonBack.Enabled = true; }));
             buttonUpdateFiles.Invoke(new MethodInvoker(delegate { buttonUpdateFiles.Enabled = true; }));                   //button always enabled to make new updates available                               
             ToggleUpdateButton();
         }
@@ -496,7 +496,7 @@ namespace TORRIVAN
         /// An InvalidOperationException from Close is swallowed. Any other exception propagates,
         /// but only after the finally block has called Exit.
         /// </summary>
-        private void buttonBack_Click(object sender, EventArgs e)
+        private void buttonExit_Click(object sender, EventArgs e)
         {
             try
             {
@@ -513,7 +513,7 @@ namespace TORRIVAN
             }
         }
 
-        private void ConfiguratorForm_FormClosed(object sender, FormClosedEventArgs e)
+        private void UpdaterForm_FormClosed(object sender, FormClosedEventArgs e)
         {
             returnToMainForm();
         }
@@ -552,7 +552,7 @@ namespace TORRIVAN
         /// <summary>
         /// Close raises FormClosed, which unregisters the handler and returns to the parent form.
         /// </summary>
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonBack_Click(object sender, EventArgs e)
         {
             this.Close();
         }
@@ -575,7 +575,7 @@ namespace TORRIVAN
             this.buttonUpdate = new System.Windows.Forms.Button();
             this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
             this.labelConnected = new System.Windows.Forms.Label();
-            this.buttonBack = new System.Windows.Forms.Button();
+            this.buttonExit = new System.Windows.Forms.Button();
             this.textBoxVersion = new System.Windows.Forms.TextBox();
             this.labelCheck = new System.Windows.Forms.Label();
             this.pictureBoxLogo = new System.Windows.Forms.PictureBox();
@@ -592,7 +592,7 @@ namespace TORRIVAN
             this.textBoxStatus = new System.Windows.Forms.TextBox();
             this.checkBoxExpertSettings = new System.Windows.Forms.CheckBox();
             this.passwort = new System.Windows.Forms.TextBox();
-            this.button2 = new System.Windows.Forms.Button();
+            this.buttonBack = new System.Windows.Forms.Button();
             this.menuStrip = new System.Windows.Forms.MenuStrip();
             this.StripMenuAbout = new System.Windows.Forms.ToolStripMenuItem();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLogo)).BeginInit();
@@ -624,19 +624,19 @@ namespace TORRIVAN
             this.labelConnected.TabIndex = 22;
             this.labelConnected.Text = "connected";
             // 
-            // buttonBack
+            // buttonExit
             // 
-            this.buttonBack.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.buttonBack.Font = new System.Drawing.Font("Century Gothic", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.buttonBack.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(62)))), ((int)(((byte)(120)))), ((int)(((byte)(138)))));
-            this.buttonBack.Location = new System.Drawing.Point(273, 373);
-            this.buttonBack.Margin = new System.Windows.Forms.Padding(4);
-            this.buttonBack.Name = "buttonBack";
-            this.buttonBack.Size = new System.Drawing.Size(239, 46);
-            this.buttonBack.TabIndex = 26;
-            this.buttonBack.Text = "Exit";
-            this.buttonBack.UseVisualStyleBackColor = true;
-            this.buttonBack.Click += new System.EventHandler(this.buttonBack_Click);
+            this.buttonExit.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.buttonExit.Font = new System.Drawing.Font("Century Gothic", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonExit.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(62)))), ((int)(((byte)(120)))), ((int)(((byte)(138)))));
+            this.buttonExit.Location = new System.Drawing.Point(273, 373);
+            this.buttonExit.Margin = new System.Windows.Forms.Padding(4);
+            this.buttonExit.Name = "buttonExit";
+            this.buttonExit.Size = new System.Drawing.Size(239, 46);
+            this.buttonExit.TabIndex = 26;
+            this.buttonExit.Text = "Exit";
+            this.buttonExit.UseVisualStyleBackColor = true;
+            this.buttonExit.Click += new System.EventHandler(this.buttonExit_Click);
             // 
             // textBoxVersion
             // 
@@ -817,19 +817,19 @@ namespace TORRIVAN
             this.passwort.Click += new System.EventHandler(this.passwort_Click);
             this.passwort.TextChanged += new System.EventHandler(this.passwort_TextChanged);
             // 
-            // button2
+            // buttonBack
             // 
-            this.button2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.button2.Font = new System.Drawing.Font("Century Gothic", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button2.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(62)))), ((int)(((byte)(120)))), ((int)(((byte)(138)))));
-            this.button2.Location = new System.Drawing.Point(12, 373);
-            this.button2.Margin = new System.Windows.Forms.Padding(4);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(239, 46);
-            this.button2.TabIndex = 124;
-            this.button2.Text = "Back";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.buttonBack.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.buttonBack.Font = new System.Drawing.Font("Century Gothic", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonBack.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(62)))), ((int)(((byte)(120)))), ((int)(((byte)(138)))));
+            this.buttonBack.Location = new System.Drawing.Point(12, 373);
+            this.buttonBack.Margin = new System.Windows.Forms.Padding(4);
+            this.buttonBack.Name = "buttonBack";
+            this.buttonBack.Size = new System.Drawing.Size(239, 46);
+            this.buttonBack.TabIndex = 124;
+            this.buttonBack.Text = "Back";
+            this.buttonBack.UseVisualStyleBackColor = true;
+            this.buttonBack.Click += new System.EventHandler(this.buttonBack_Click);
             // 
             // menuStrip
             // 
@@ -854,7 +854,7 @@ namespace TORRIVAN
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(526, 438);
-            this.Controls.Add(this.button2);
+            this.Controls.Add(this.buttonBack);
             this.Controls.Add(this.passwort);
             this.Controls.Add(this.checkBoxExpertSettings);
             this.Controls.Add(this.textBoxStatus);
@@ -870,7 +870,7 @@ namespace TORRIVAN
             this.Controls.Add(this.labelCheck);
             this.Controls.Add(this.labelFirmware);
             this.Controls.Add(this.textBoxVersion);
-            this.Controls.Add(this.buttonBack);
+            this.Controls.Add(this.buttonExit);
             this.Controls.Add(this.labelConnected);
             this.Controls.Add(this.buttonUpdate);
             this.Controls.Add(this.menuStrip);
@@ -882,7 +882,7 @@ namespace TORRIVAN
             this.Name = "UpdaterForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "EUCC Update";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ConfiguratorForm_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.UpdaterForm_FormClosed);
             this.Load += new System.EventHandler(this.TORRIVAN_updater_all__Load);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLogo)).EndInit();
             this.menuStrip.ResumeLayout(false);
@@ -896,7 +896,7 @@ namespace TORRIVAN
         private System.Windows.Forms.Button buttonUpdate;
         private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
         private System.Windows.Forms.Label labelConnected;
-        private System.Windows.Forms.Button buttonBack;
+        private System.Windows.Forms.Button buttonExit;
         private System.Windows.Forms.TextBox textBoxVersion;
         private System.Windows.Forms.Label labelCheck;
         private System.Windows.Forms.PictureBox pictureBoxLogo;
@@ -913,7 +913,7 @@ namespace TORRIVAN
         private System.Windows.Forms.TextBox textBoxStatus;
         private System.Windows.Forms.CheckBox checkBoxExpertSettings;
         private System.Windows.Forms.TextBox passwort;
-        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button buttonBack;
         private System.Windows.Forms.MenuStrip menuStrip;
         private System.Windows.Forms.ToolStripMenuItem StripMenuAbout;
     }
