@@ -122,15 +122,7 @@ namespace TORRIVAN
 
         internal List<string> getAvailableComDevices()
         {
-
-            List<string> ports = SerialPort.GetPortNames().ToList();
-
-            
-
-
-            return ports;
-                
-             
+            return SerialPort.GetPortNames().ToList();
         }
 
         internal List<string> getAvailableComDevicesFiltered()
@@ -141,15 +133,12 @@ namespace TORRIVAN
                 var usbPorts = searcher
                 .Get()
                 .Cast<ManagementBaseObject>()
-                .ToList()
-                 .Select(p => p["Caption"].ToString() + " -> " + p["DeviceID"].ToString()).ToList();
+                .Select(p => p["Caption"].ToString() + " -> " + p["DeviceID"].ToString()).ToList();
                 usbPorts.ForEach(p => Console.WriteLine(p));
 
                 // A port is kept only if some device caption contains its name in parentheses, as
                 // in "(COM10)", and the caption or device ID mentions FTDIBUS or USB.
-                List<string> accessablePorts = ports.Where(n => usbPorts.Any(s => s.Contains("(" + n + ")") && (s.Contains("FTDIBUS") || s.Contains("USB")))).ToList();
-
-                return accessablePorts;
+                return ports.Where(n => usbPorts.Any(s => s.Contains("(" + n + ")") && (s.Contains("FTDIBUS") || s.Contains("USB")))).ToList();
             }
         }
 
