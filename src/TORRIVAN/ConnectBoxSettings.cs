@@ -29,10 +29,10 @@ namespace TORRIVAN
             var count = Enum.GetNames(typeof(T)).Length;
             var result = new T[count-1];
 
-            foreach (T foo in Enum.GetValues(typeof(T)))
+            foreach (T value in Enum.GetValues(typeof(T)))
             {
-                if (Convert.ToInt32(foo) > -1)
-                    result[Convert.ToInt32(foo)] = foo;
+                if (Convert.ToInt32(value) > -1)
+                    result[Convert.ToInt32(value)] = value;
 
             }
 
