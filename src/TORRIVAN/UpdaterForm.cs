@@ -271,7 +271,6 @@ namespace TORRIVAN
         {
             try
             {
-                string filePath = string.Empty;
                 using (OpenFileDialog openFileDialog = new OpenFileDialog())
                 {
                     openFileDialog.InitialDirectory = "c:\\";
@@ -458,8 +457,6 @@ namespace TORRIVAN
             {
                 labelLastUpdate.Visible = false;
                 textBoxLastUpdate.Visible = false;
-
-                return;
             }
 
         }
