@@ -107,11 +107,11 @@ namespace TORRIVAN
                 }
 
             }
-            catch (System.IO.IOException ex)
+            catch (System.IO.IOException)
             { }
-            catch (InvalidOperationException ex)
+            catch (InvalidOperationException)
             { }
-            catch (IndexOutOfRangeException ex)
+            catch (IndexOutOfRangeException)
             { }
             catch (NullReferenceException ex)
             {
@@ -355,11 +355,11 @@ namespace TORRIVAN
                 Console.WriteLine("... received signature");
                 Console.WriteLine(DeviceSignature);
             }
-            catch (UnauthorizedAccessException ex)
+            catch (UnauthorizedAccessException)
             {
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
